@@ -8,7 +8,8 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using PubConflict;
 using MyClass;
-using RevitAPI_Pub;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 
 namespace PlaneDe_EB
 {
@@ -24,7 +25,7 @@ namespace PlaneDe_EB
         /// is 1, colours them in the view and hands them to memReNewEvent. Rec only positions the
         /// window.
         /// </summary>
-        public PLANE001002_Wpf(Document Doc, ExternalCommandData CommandData, RevitAPI_Pub.Rectangle Rec)
+        public PLANE001002_Wpf(Document Doc, ExternalCommandData CommandData, Autodesk.Revit.DB.Rectangle Rec)
         {
             // The event objects are created before the element scan because the override loop
             // below adds to memReNewEvent.EleList.
@@ -36,7 +37,7 @@ namespace PlaneDe_EB
             memReNewEvent = new MyClass.MemReNewEvent(doc);
             // Raise only queues the request. MemReNewEvent runs later in Revit's API context and
             // reads the fields that were set before Raise.
-            eventHandler = RevitAPI_Pub.ExternalEvent.Create(memReNewEvent);
+            eventHandler = Autodesk.Revit.UI.ExternalEvent.Create(memReNewEvent);
             this.Top = Rec.Top;
             this.Left = Rec.Left;
             List<Element> ele = new List<Element>();
@@ -51,7 +52,7 @@ namespace PlaneDe_EB
                 // Beams are matched by reference level, columns by base level, walls by base
                 // constraint and floors by ElementLevelFilter. The active view must have a
                 // GenLevel, because it is null for views without a level.
-                RevitAPI_Pub.Parameter p = e.get_Parameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM);
+                Autodesk.Revit.DB.Parameter p = e.get_Parameter(BuiltInParameter.INSTANCE_REFERENCE_LEVEL_PARAM);
                 if (p.AsElementId().Equals(doc.ActiveView.GenLevel.Id))//是指定标高
                 {
                     // First() throws if an element lacks 更新关闭_BIMI, so every element in these
@@ -79,7 +80,7 @@ namespace PlaneDe_EB
             IList<Element> sysib = colle.WherePasses(classAndcat).ToElements();
             foreach (Element e in sysib)
             {
-                RevitAPI_Pub.Parameter p = e.get_Parameter(BuiltInParameter.FAMILY_BASE_LEVEL_PARAM);
+                Autodesk.Revit.DB.Parameter p = e.get_Parameter(BuiltInParameter.FAMILY_BASE_LEVEL_PARAM);
                 if (p.AsElementId().Equals(doc.ActiveView.GenLevel.Id))
                 {
                     if (e.GetParameters("更新关闭_BIMI").First().AsInteger() == 1)
@@ -94,7 +95,7 @@ namespace PlaneDe_EB
             sysib = colle.OfClass(typeof(Wall)).ToElements();
             foreach (Element e in sysib)
             {
-                RevitAPI_Pub.Parameter p = e.get_Parameter(BuiltInParameter.WALL_BASE_CONSTRAINT);
+                Autodesk.Revit.DB.Parameter p = e.get_Parameter(BuiltInParameter.WALL_BASE_CONSTRAINT);
                 if (p.AsElementId().Equals(doc.ActiveView.GenLevel.Id))
                 {
                     if (e.GetParameters("更新关闭_BIMI").First().AsInteger() == 1)
@@ -122,7 +123,7 @@ namespace PlaneDe_EB
 
             // RGB 255,0,255 is used for both projection lines and cut fill.
             OverrideGraphicSettings og = new OverrideGraphicSettings();//图元替代对象
-            RevitAPI_Pub.Color color = new RevitAPI_Pub.Color((byte)255, (byte)0, (byte)255);
+            Autodesk.Revit.DB.Color color = new Autodesk.Revit.DB.Color((byte)255, (byte)0, (byte)255);
             og.SetProjectionLineColor(color);
             PubMathMethod2.SetCutFillColor(color,ref og);
 
@@ -140,7 +141,7 @@ namespace PlaneDe_EB
         }
         //订阅事件
         MyClass.MemReNewEvent memReNewEvent = null;
-        RevitAPI_Pub.ExternalEvent eventHandler = null;
+        Autodesk.Revit.UI.ExternalEvent eventHandler = null;
 
         private void button_Click(object sender, RoutedEventArgs e)
         {

@@ -5,7 +5,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-using RevitAPI_Pub;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using System.Windows.Forms;
 
 namespace PlaneDe_EB

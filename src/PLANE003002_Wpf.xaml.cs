@@ -8,7 +8,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 
-using RevitAPI_Pub;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using MyFunction;
 
 namespace PlaneDe_EB

@@ -1,7 +1,9 @@
 using MyClass;
 using PlaneDe_EB;
 using ProjectPub_EB;
-using RevitAPI_Pub;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -153,7 +155,7 @@ namespace PlaneDe_EB
             {
                 UIDocument uiDoc = commandData.Application.ActiveUIDocument;
                 Document curDoc = uiDoc.Document;
-                RevitAPI_Pub.Application app = commandData.Application.Application;
+                Autodesk.Revit.ApplicationServices.Application app = commandData.Application.Application;
                 string link = this.textBox.Text;
                 // nameLink is later compared with the Title of open linked documents, so it must
                 // be the bare file name without ".rvt".
@@ -190,7 +192,7 @@ namespace PlaneDe_EB
                     revitLink.LoadFrom(modelPath, null);
                     // The instance transform maps link coordinates into the host model, so grids
                     // are compared where they actually sit in the host.
-                    RevitAPI_Pub.Transform t = revitLinkIns.GetTransform();
+                    Autodesk.Revit.DB.Transform t = revitLinkIns.GetTransform();
                     CSimProject_Rev linkProject = new CSimProject_Rev(commandData);
                     // The link's grids are read from the open linked document whose title matches
                     // the file name. If more than one matches, GetAxisInfo_Rev is called for each
@@ -387,7 +389,7 @@ namespace PlaneDe_EB
             {
                 UIDocument uiDoc = commandData.Application.ActiveUIDocument;
                 Document curDoc = uiDoc.Document;
-                RevitAPI_Pub.Application app = commandData.Application.Application;
+                Autodesk.Revit.ApplicationServices.Application app = commandData.Application.Application;
                 string link = this.textBox.Text;
                 string nameLink = link.Substring(link.LastIndexOf("\\") + 1);
                 if (nameLink.Contains(".rvt"))
@@ -418,7 +420,7 @@ namespace PlaneDe_EB
                 {
                     ModelPath modelPath = ModelPathUtils.ConvertUserVisiblePathToModelPath(link);
                     revitLink.LoadFrom(modelPath, null);
-                    RevitAPI_Pub.Transform t = revitLinkIns.GetTransform();
+                    Autodesk.Revit.DB.Transform t = revitLinkIns.GetTransform();
                     CSimProject_Rev linkProject = new CSimProject_Rev(commandData);
                     foreach (Document tempDoc in app.Documents)
                     {
@@ -561,7 +563,7 @@ namespace PlaneDe_EB
                                         // Axis coordinates are in millimetres at this point.
                                         // ToLine(0) builds the Revit line from them; its argument
                                         // is passed through as it stands.
-                                        RevitAPI_Pub.Grid grid = RevitAPI_Pub.Grid.Create(curDoc, linkProject.Axis_Rev[m].Axis.ToLine(0));
+                                        Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(curDoc, linkProject.Axis_Rev[m].Axis.ToLine(0));
                                         // New grids take the link grid's name. A name still held
                                         // by a kept grid raises a failure, which the preprocessor
                                         // set above receives.
@@ -584,8 +586,8 @@ namespace PlaneDe_EB
                                         // The arc is rebuilt from its two endpoints and the stored
                                         // point on the arc, which fixes which side of the chord it
                                         // bends to.
-                                        RevitAPI_Pub.Arc arc = RevitAPI_Pub.Arc.Create(linkProject.Axis_Rev[m].Axis.GetPoint(true).ToXYZ(), linkProject.Axis_Rev[m].Axis.GetPoint(false).ToXYZ(), linkProject.Axis_Rev[m].PtOnArc.ToXYZ());
-                                        RevitAPI_Pub.Grid grid = RevitAPI_Pub.Grid.Create(curDoc, arc);
+                                        Autodesk.Revit.DB.Arc arc = Autodesk.Revit.DB.Arc.Create(linkProject.Axis_Rev[m].Axis.GetPoint(true).ToXYZ(), linkProject.Axis_Rev[m].Axis.GetPoint(false).ToXYZ(), linkProject.Axis_Rev[m].PtOnArc.ToXYZ());
+                                        Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(curDoc, arc);
                                         grid.Name = linkProject.Axis_Rev[m].AxisName;
                                         if (vcrLevelList.Count > 1)
                                         {
@@ -707,7 +709,7 @@ namespace PlaneDe_EB
                             GeometryInstance geoIns = obj as GeometryInstance;
                             // The geometry instance transform places the drawing's symbol geometry
                             // into model coordinates.
-                            RevitAPI_Pub.Transform t = geoIns.Transform;
+                            Autodesk.Revit.DB.Transform t = geoIns.Transform;
                             if (geoIns != null)
                             {
                                 foreach (GeometryObject o in geoIns.SymbolGeometry)
@@ -721,7 +723,7 @@ namespace PlaneDe_EB
                                         }
                                         else if (o.GetType().ToString() == "Autodesk.Revit.DB.Line")
                                         {
-                                            RevitAPI_Pub.Line curve = o as RevitAPI_Pub.Line;
+                                            Autodesk.Revit.DB.Line curve = o as Autodesk.Revit.DB.Line;
                                             CSimAxis_Rev tempAxis = new CSimAxis_Rev();
                                             XYZ stPt = t.OfPoint(curve.GetEndPoint(0));
                                             XYZ endPt = t.OfPoint(curve.GetEndPoint(1));
@@ -734,7 +736,7 @@ namespace PlaneDe_EB
                                         }
                                         else if (o.GetType().ToString() == "Autodesk.Revit.DB.Arc")
                                         {
-                                            RevitAPI_Pub.Arc curve = o as RevitAPI_Pub.Arc;
+                                            Autodesk.Revit.DB.Arc curve = o as Autodesk.Revit.DB.Arc;
                                             CSimAxis_Rev tempAxis = new CSimAxis_Rev();
                                             XYZ stPt = t.OfPoint(curve.GetEndPoint(0));
                                             XYZ endPt = t.OfPoint(curve.GetEndPoint(1));
@@ -753,7 +755,7 @@ namespace PlaneDe_EB
                                         }
                                         else if (o.GetType().ToString() == "Autodesk.Revit.DB.PolyLine")
                                         {
-                                            RevitAPI_Pub.PolyLine polyLines = o as RevitAPI_Pub.PolyLine;
+                                            Autodesk.Revit.DB.PolyLine polyLines = o as Autodesk.Revit.DB.PolyLine;
                                             IList<XYZ> Points = polyLines.GetCoordinates();
                                         }
                                     }
@@ -960,7 +962,7 @@ namespace PlaneDe_EB
                         foreach (GeometryObject obj in axisGEle)
                         {
                             GeometryInstance geoIns = obj as GeometryInstance;
-                            RevitAPI_Pub.Transform t = geoIns.Transform;
+                            Autodesk.Revit.DB.Transform t = geoIns.Transform;
                             if (geoIns != null)
                             {
                                 foreach (GeometryObject o in geoIns.SymbolGeometry)
@@ -972,7 +974,7 @@ namespace PlaneDe_EB
                                         }
                                         else if (o.GetType().ToString() == "Autodesk.Revit.DB.Line")
                                         {
-                                            RevitAPI_Pub.Line curve = o as RevitAPI_Pub.Line;
+                                            Autodesk.Revit.DB.Line curve = o as Autodesk.Revit.DB.Line;
                                             CSimAxis_Rev tempAxis = new CSimAxis_Rev();
                                             XYZ stPt = t.OfPoint(curve.GetEndPoint(0));
                                             XYZ endPt = t.OfPoint(curve.GetEndPoint(1));
@@ -985,7 +987,7 @@ namespace PlaneDe_EB
                                         }
                                         else if (o.GetType().ToString() == "Autodesk.Revit.DB.Arc")
                                         {
-                                            RevitAPI_Pub.Arc curve = o as RevitAPI_Pub.Arc;
+                                            Autodesk.Revit.DB.Arc curve = o as Autodesk.Revit.DB.Arc;
                                             CSimAxis_Rev tempAxis = new CSimAxis_Rev();
                                             XYZ stPt = t.OfPoint(curve.GetEndPoint(0));
                                             XYZ endPt = t.OfPoint(curve.GetEndPoint(1));
@@ -1004,7 +1006,7 @@ namespace PlaneDe_EB
                                             // A polyline is reduced to a straight grid from its
                                             // first point to its last. Any intermediate vertices
                                             // are ignored.
-                                            RevitAPI_Pub.PolyLine polyLines = o as RevitAPI_Pub.PolyLine;
+                                            Autodesk.Revit.DB.PolyLine polyLines = o as Autodesk.Revit.DB.PolyLine;
                                             IList<XYZ> Points = polyLines.GetCoordinates();
                                             CSimAxis_Rev tempAxis=new CSimAxis_Rev();
                                             XYZ stPt = t.OfPoint(Points.First());
@@ -1114,7 +1116,7 @@ namespace PlaneDe_EB
                                         {
                                             // No Name is set, so each new grid gets Revit's next
                                             // default name.
-                                            RevitAPI_Pub.Grid grid = RevitAPI_Pub.Grid.Create(doc, linkAxis[m].Axis.ToLine(0));
+                                            Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(doc, linkAxis[m].Axis.ToLine(0));
                                             if (vcrLevelList.Count > 1)
                                             {
                                                 grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.Last().Elevation);
@@ -1126,8 +1128,8 @@ namespace PlaneDe_EB
                                         }
                                         else
                                         {
-                                            RevitAPI_Pub.Arc arc = RevitAPI_Pub.Arc.Create(linkAxis[m].Axis.GetPoint(true).ToXYZ(), linkAxis[m].Axis.GetPoint(false).ToXYZ(), linkAxis[m].PtOnArc.ToXYZ());
-                                            RevitAPI_Pub.Grid grid = RevitAPI_Pub.Grid.Create(doc, arc);
+                                            Autodesk.Revit.DB.Arc arc = Autodesk.Revit.DB.Arc.Create(linkAxis[m].Axis.GetPoint(true).ToXYZ(), linkAxis[m].Axis.GetPoint(false).ToXYZ(), linkAxis[m].PtOnArc.ToXYZ());
+                                            Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(doc, arc);
                                             if (vcrLevelList.Count > 1)
                                             {
                                                 grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.Last().Elevation);

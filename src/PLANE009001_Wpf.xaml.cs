@@ -1,4 +1,5 @@
-using RevitAPI_Pub;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using MyFunction;
 using ProjectPub_EB;
 using System;
