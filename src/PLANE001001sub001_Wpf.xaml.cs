@@ -2,7 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using MyClass;
-using RevitAPI_Pub;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 
 namespace PlaneDe_EB
 {
@@ -17,8 +18,15 @@ namespace PlaneDe_EB
         int index = -1;
         double mid_X = 0;
         double mid_Y = 0;
-        public PLANE001001sub001_Wpf()
+        public PLANE001001sub001_Wpf(ExternalCommandData CommandData, ProjectPub_EB.PLANE001001 PLANE_001001, int Index)
         {
+            InitializeComponent();
+            this.commandData = CommandData;
+            this.plane001001 = PLANE_001001;
+            this.index = Index;
+            this.textBox.Text = plane001001.ModelRelate[index].Off_X.ToString();
+            this.textBox1.Text = plane001001.ModelRelate[index].Off_Y.ToString();
+            this.textBox2.Text = plane001001.ModelRelate[index].Off_Z.ToString();
         }
         private void button1_Click(object sender, RoutedEventArgs e)
         {//取消
@@ -36,13 +44,17 @@ namespace PlaneDe_EB
         }
 
         private void button_Click(object sender, RoutedEventArgs e)
-        {
+        {//确定
+            this.Close();
         }
 
         private void button2_Click(object sender, RoutedEventArgs e)
         {//取消偏移
-            // Window_Closing later overwrites these offsets from the text boxes, so the reset
-            // survives closing only if the boxes also read 0.
+            // Window_Closing later overwrites these offsets from the text boxes, so the boxes are
+            // set to 0 as well.
+            this.textBox.Text = "0";
+            this.textBox1.Text = "0";
+            this.textBox2.Text = "0";
             plane001001.ModelRelate[index].Off_X = 0;
             plane001001.ModelRelate[index].Off_Y = 0;
             plane001001.ModelRelate[index].DevVector = "(0,0,0)";
