@@ -1,9 +1,16 @@
-using System;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Text;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using MyFunction;
 
 namespace ProjectPub_EB
 {
+    /// <summary>
+    /// A text type: its name, its size in millimetres and its width factor as the grid edits them,
+    /// the values they had when loaded, and the parsed size and factor to apply.
+    /// </summary>
     public class CSimTextType
     {
         public string TextType { get; set; }
@@ -17,18 +24,65 @@ namespace ProjectPub_EB
         public bool ifChange;
     }
 
+    /// <summary>
+    /// The text types, kept in TextType.dat in the BIMI folder.
+    /// </summary>
     public class PLANE009001
     {
         public ObservableCollection<CSimTextType> TextTypeList = new ObservableCollection<CSimTextType>();
 
+        /// <summary>
+        /// Reads the rows; with no file, one row per text note type of the active document.
+        /// </summary>
         public void LoadData(ExternalCommandData commandData)
         {
-            throw new NotImplementedException();
+            TextTypeList.Clear();
+            string path = Function.GetBIMIPath(commandData) + "\\TextType.dat";
+            if (File.Exists(path))
+            {
+                StreamReader streamReader = new StreamReader(path, Encoding.Default);
+                string line;
+                while ((line = streamReader.ReadLine()) != null)
+                {
+                    string[] strs = line.Split('\t');
+                    CSimTextType row = new CSimTextType();
+                    row.TextType = strs[0] == "null" ? null : strs[0];
+                    row.TextSize = strs[1] == "null" ? null : strs[1];
+                    row.TextScale = strs[2] == "null" ? null : strs[2];
+                    row.OldTextType = row.TextType;
+                    row.OldTextSize = row.TextSize;
+                    row.OldTextScale = row.TextScale;
+                    TextTypeList.Add(row);
+                }
+                streamReader.Close();
+            }
+            else
+            {
+                FilteredElementCollector collector = new FilteredElementCollector(commandData.Application.ActiveUIDocument.Document);
+                foreach (Element ele in collector.OfClass(typeof(TextNoteType)))
+                {
+                    CSimTextType row = new CSimTextType();
+                    row.TextType = ele.Name;
+                    row.TextSize = (ele.get_Parameter(BuiltInParameter.TEXT_SIZE).AsDouble() * 304.8).ToString();
+                    row.TextScale = ele.get_Parameter(BuiltInParameter.TEXT_WIDTH_SCALE).AsDouble().ToString();
+                    row.OldTextType = row.TextType;
+                    row.OldTextSize = row.TextSize;
+                    row.OldTextScale = row.TextScale;
+                    TextTypeList.Add(row);
+                }
+            }
         }
 
         public void SaveData(ExternalCommandData commandData)
         {
-            throw new NotImplementedException();
+            FileStream fs = File.Create(Function.GetBIMIPath(commandData) + "\\TextType.dat");
+            StreamWriter streamWriter = new StreamWriter(fs, Encoding.Default);
+            foreach (CSimTextType row in TextTypeList)
+            {
+                streamWriter.Write((row.TextType ?? "null") + "\t" + (row.TextSize ?? "null") + "\t" + (row.TextScale ?? "null") + "\r\n");
+            }
+            streamWriter.Close();
+            fs.Close();
         }
     }
 }
