@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using MyClass;
 
 namespace MyFunction
 {
@@ -57,24 +59,89 @@ namespace MyFunction
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Loads the family file (or takes the family of that name already loaded), activates its
+        /// first type and lets the user place it until Esc.
+        /// </summary>
         public static void PlaceText(Document doc, UIDocument uidoc, string path)
         {
-            throw new NotImplementedException();
+            Family family;
+            using (Transaction t = new Transaction(doc, "载入族"))
+            {
+                t.Start();
+                if (!doc.LoadFamily(path, out family))
+                {
+                    string name = Path.GetFileNameWithoutExtension(path);
+                    family = new FilteredElementCollector(doc).OfClass(typeof(Family)).First(e => e.Name == name) as Family;
+                }
+                t.Commit();
+            }
+            FamilySymbol familySymbol = doc.GetElement(family.GetFamilySymbolIds().First()) as FamilySymbol;
+            using (Transaction t = new Transaction(doc, "激活族类型"))
+            {
+                t.Start();
+                familySymbol.Activate();
+                t.Commit();
+            }
+            try
+            {
+                uidoc.PromptForFamilyInstancePlacement(familySymbol);
+            }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+            }
         }
 
+        /// <summary>
+        /// Sets size and width factor of each text note type named by a row.
+        /// </summary>
         public static void ChangFontType1(Document doc, ProjectPub_EB.PLANE009001 plane)
         {
-            throw new NotImplementedException();
+            ChangFontTypes(doc, typeof(TextNoteType), plane);
         }
 
+        /// <summary>
+        /// Sets size and width factor of each dimension type named by a row.
+        /// </summary>
         public static void ChangFontType2(Document doc, ProjectPub_EB.PLANE009001 plane)
         {
-            throw new NotImplementedException();
+            ChangFontTypes(doc, typeof(DimensionType), plane);
         }
 
+        /// <summary>
+        /// Sets size and width factor of each text note type named by a row inside the symbol's
+        /// family, and loads the family back over the old one.
+        /// </summary>
         public static void ChangFontType2(Document doc, FamilySymbol familySymbol, ProjectPub_EB.PLANE009001 plane)
         {
-            throw new NotImplementedException();
+            Document famDoc = doc.EditFamily(familySymbol.Family);
+            ChangFontTypes(famDoc, typeof(TextNoteType), plane);
+            famDoc.LoadFamily(doc, new MyFamilyLoadOptions());
+            famDoc.Close(false);
+        }
+
+        /// <summary>
+        /// Sets, in one transaction, size (the row's millimetres in feet) and width factor of each
+        /// type of the given class that a row names.
+        /// </summary>
+        static void ChangFontTypes(Document doc, Type type, ProjectPub_EB.PLANE009001 plane)
+        {
+            using (Transaction t = new Transaction(doc, "修改文字类型"))
+            {
+                t.Start();
+                foreach (Element ele in new FilteredElementCollector(doc).OfClass(type))
+                {
+                    foreach (ProjectPub_EB.CSimTextType row in plane.TextTypeList)
+                    {
+                        if (ele.Name == row.TextType)
+                        {
+                            ele.get_Parameter(BuiltInParameter.TEXT_SIZE).Set(row.theSize / 304.8);
+                            ele.get_Parameter(BuiltInParameter.TEXT_WIDTH_SCALE).Set(row.theScal);
+                        }
+                    }
+                }
+                t.Commit();
+            }
         }
     }
 }
