@@ -782,6 +782,7 @@ namespace PlaneDe_EB
             {
                 //上传报错模型
                 PLANE001001sub003_Wpf sub003 = new PLANE001001sub003_Wpf(commandData, PLANE_001001);
+                new System.Windows.Interop.WindowInteropHelper(sub003).Owner = Autodesk.Windows.ComponentManager.ApplicationWindow;
                 // Modal, so ErrorRemind only returns once the upload window is closed.
                 sub003.ShowDialog();
 
