@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using MyClass;
@@ -142,6 +144,34 @@ namespace MyFunction
                 }
                 t.Commit();
             }
+        }
+
+        /// <summary>
+        /// The rows of a data file: one a line, fields between tabs, "null" for an empty field.
+        /// </summary>
+        public static List<string[]> ReadData(string path)
+        {
+            List<string[]> rows = new List<string[]>();
+            StreamReader streamReader = new StreamReader(path, Encoding.Default);
+            string line;
+            while ((line = streamReader.ReadLine()) != null)
+            {
+                rows.Add(line.Split('\t').Select(str => str == "null" ? null : str).ToArray());
+            }
+            streamReader.Close();
+            return rows;
+        }
+
+        public static void WriteData(string path, IEnumerable<object[]> rows)
+        {
+            FileStream fs = File.Create(path);
+            StreamWriter streamWriter = new StreamWriter(fs, Encoding.Default);
+            foreach (object[] row in rows)
+            {
+                streamWriter.Write(string.Join("\t", row.Select(field => field ?? "null")) + "\r\n");
+            }
+            streamWriter.Close();
+            fs.Close();
         }
     }
 }

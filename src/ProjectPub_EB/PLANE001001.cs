@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
-using System.Text;
+using System.Linq;
 using Autodesk.Revit.UI;
 using MyFunction;
 
@@ -38,22 +38,18 @@ namespace ProjectPub_EB
             string path = Function.GetBIMIPath(commandData) + "\\ModelRelate.dat";
             if (File.Exists(path))
             {
-                StreamReader streamReader = new StreamReader(path, Encoding.Default);
-                string line;
-                while ((line = streamReader.ReadLine()) != null)
+                foreach (string[] strs in Function.ReadData(path))
                 {
-                    string[] strs = line.Split('\t');
                     CSimModelRelate row = new CSimModelRelate();
-                    row.ModelPath = strs[0] == "null" ? null : strs[0];
-                    row.ModelType = strs[1] == "null" ? null : strs[1];
+                    row.ModelPath = strs[0];
+                    row.ModelType = strs[1];
                     row.IfActiv = Convert.ToBoolean(strs[2]);
                     row.Off_X = Convert.ToDouble(strs[3]);
                     row.Off_Y = Convert.ToDouble(strs[4]);
                     row.Off_Z = Convert.ToDouble(strs[5]);
-                    row.DevVector = strs[6] == "null" ? null : strs[6];
+                    row.DevVector = strs[6];
                     ModelRelate.Add(row);
                 }
-                streamReader.Close();
             }
             else
             {
@@ -69,14 +65,8 @@ namespace ProjectPub_EB
 
         public void SaveData(ExternalCommandData commandData)
         {
-            FileStream fs = File.Create(Function.GetBIMIPath(commandData) + "\\ModelRelate.dat");
-            StreamWriter streamWriter = new StreamWriter(fs, Encoding.Default);
-            foreach (CSimModelRelate row in ModelRelate)
-            {
-                streamWriter.Write((row.ModelPath ?? "null") + "\t" + (row.ModelType ?? "null") + "\t" + row.IfActiv + "\t" + row.Off_X + "\t" + row.Off_Y + "\t" + row.Off_Z + "\t" + (row.DevVector ?? "null") + "\r\n");
-            }
-            streamWriter.Close();
-            fs.Close();
+            Function.WriteData(Function.GetBIMIPath(commandData) + "\\ModelRelate.dat",
+                ModelRelate.Select(row => new object[] { row.ModelPath, row.ModelType, row.IfActiv, row.Off_X, row.Off_Y, row.Off_Z, row.DevVector }));
         }
     }
 }

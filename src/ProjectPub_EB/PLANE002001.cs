@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using MyFunction;
@@ -102,18 +101,14 @@ namespace ProjectPub_EB
             SeedRegulationList.Clear();
             if (File.Exists(dataPath))
             {
-                StreamReader streamReader = new StreamReader(dataPath, Encoding.Default);
-                string line;
-                while ((line = streamReader.ReadLine()) != null)
+                foreach (string[] strs in Function.ReadData(dataPath))
                 {
-                    string[] strs = line.Split('\t');
                     CSimSeedRegulation row = new CSimSeedRegulation();
-                    row.SeedRegulation_F = strs[0] == "null" ? null : strs[0];
-                    row.SeedRegulation = strs[1] == "null" ? null : strs[1];
-                    row.SeedRegulation_B = strs[2] == "null" ? null : strs[2];
+                    row.SeedRegulation_F = strs[0];
+                    row.SeedRegulation = strs[1];
+                    row.SeedRegulation_B = strs[2];
                     SeedRegulationList.Add(row);
                 }
-                streamReader.Close();
             }
             else
             {
@@ -135,14 +130,7 @@ namespace ProjectPub_EB
 
         public void SaveData()
         {
-            FileStream fs = File.Create(dataPath);
-            StreamWriter streamWriter = new StreamWriter(fs, Encoding.Default);
-            foreach (CSimSeedRegulation row in SeedRegulationList)
-            {
-                streamWriter.Write((row.SeedRegulation_F ?? "null") + "\t" + (row.SeedRegulation ?? "null") + "\t" + (row.SeedRegulation_B ?? "null") + "\r\n");
-            }
-            streamWriter.Close();
-            fs.Close();
+            Function.WriteData(dataPath, SeedRegulationList.Select(row => new object[] { row.SeedRegulation_F, row.SeedRegulation, row.SeedRegulation_B }));
         }
     }
 }

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
-using System.Text;
+using System.Linq;
 using Autodesk.Revit.UI;
 using MyFunction;
 
@@ -51,27 +51,16 @@ namespace ProjectPub_EB
             string path = Function.GetBIMIPath(commandData) + "\\PlaceText.dat";
             if (File.Exists(path))
             {
-                StreamReader streamReader = new StreamReader(path, Encoding.Default);
-                string line;
-                while ((line = streamReader.ReadLine()) != null)
+                foreach (string[] strs in Function.ReadData(path))
                 {
-                    string[] strs = line.Split('\t');
-                    TextInfoList.Add(new CSimTextInfo(strs[0] == "null" ? null : strs[0], strs[1] == "null" ? null : strs[1]));
+                    TextInfoList.Add(new CSimTextInfo(strs[0], strs[1]));
                 }
-                streamReader.Close();
             }
         }
 
         public void SaveData(ExternalCommandData commandData)
         {
-            FileStream fs = File.Create(Function.GetBIMIPath(commandData) + "\\PlaceText.dat");
-            StreamWriter streamWriter = new StreamWriter(fs, Encoding.Default);
-            foreach (CSimTextInfo row in TextInfoList)
-            {
-                streamWriter.Write((row.TextName ?? "null") + "\t" + (row.TextPath ?? "null") + "\r\n");
-            }
-            streamWriter.Close();
-            fs.Close();
+            Function.WriteData(Function.GetBIMIPath(commandData) + "\\PlaceText.dat", TextInfoList.Select(row => new object[] { row.TextName, row.TextPath }));
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using System.IO;
-using System.Text;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using MyFunction;
@@ -40,21 +40,17 @@ namespace ProjectPub_EB
             string path = Function.GetBIMIPath(commandData) + "\\TextType.dat";
             if (File.Exists(path))
             {
-                StreamReader streamReader = new StreamReader(path, Encoding.Default);
-                string line;
-                while ((line = streamReader.ReadLine()) != null)
+                foreach (string[] strs in Function.ReadData(path))
                 {
-                    string[] strs = line.Split('\t');
                     CSimTextType row = new CSimTextType();
-                    row.TextType = strs[0] == "null" ? null : strs[0];
-                    row.TextSize = strs[1] == "null" ? null : strs[1];
-                    row.TextScale = strs[2] == "null" ? null : strs[2];
+                    row.TextType = strs[0];
+                    row.TextSize = strs[1];
+                    row.TextScale = strs[2];
                     row.OldTextType = row.TextType;
                     row.OldTextSize = row.TextSize;
                     row.OldTextScale = row.TextScale;
                     TextTypeList.Add(row);
                 }
-                streamReader.Close();
             }
             else
             {
@@ -75,14 +71,7 @@ namespace ProjectPub_EB
 
         public void SaveData(ExternalCommandData commandData)
         {
-            FileStream fs = File.Create(Function.GetBIMIPath(commandData) + "\\TextType.dat");
-            StreamWriter streamWriter = new StreamWriter(fs, Encoding.Default);
-            foreach (CSimTextType row in TextTypeList)
-            {
-                streamWriter.Write((row.TextType ?? "null") + "\t" + (row.TextSize ?? "null") + "\t" + (row.TextScale ?? "null") + "\r\n");
-            }
-            streamWriter.Close();
-            fs.Close();
+            Function.WriteData(Function.GetBIMIPath(commandData) + "\\TextType.dat", TextTypeList.Select(row => new object[] { row.TextType, row.TextSize, row.TextScale }));
         }
     }
 }
