@@ -47,14 +47,70 @@ namespace MyFunction
             return null;
         }
 
+        /// <summary>
+        /// Links the drawing at path into view (null: the active view), unpinned so that the user
+        /// can move it into place.
+        /// </summary>
         public static void LinkCAD(ExternalCommandData commandData, string path, View view)
         {
-            throw new NotImplementedException();
+            Document doc = commandData.Application.ActiveUIDocument.Document;
+            if (view == null)
+            {
+                view = doc.ActiveView;
+            }
+            using (Transaction t = new Transaction(doc, "载入CAD链接"))
+            {
+                t.Start();
+                DWGImportOptions option = new DWGImportOptions();
+                option.AutoCorrectAlmostVHLines = true;
+                ElementId Id_link = null;
+                doc.Link(path, option, view, out Id_link);
+                ImportInstance importLink = doc.GetElement(Id_link) as ImportInstance;
+                importLink.Pinned = false;
+                t.Commit();
+            }
         }
 
+        /// <summary>
+        /// Deletes the first CAD link whose path is exactly path, and says how it went.
+        /// </summary>
         public static void ReMoveCAD(ExternalCommandData commandData, string path)
         {
-            throw new NotImplementedException();
+            try
+            {
+                Document curDoc = commandData.Application.ActiveUIDocument.Document;
+                ImportInstance importIns = null;
+                FilteredElementCollector collector1 = new FilteredElementCollector(curDoc);
+                collector1 = collector1.OfClass(typeof(ImportInstance));
+                foreach (Element element in collector1)
+                {
+                    CADLinkType CADLink = curDoc.GetElement(element.GetTypeId()) as CADLinkType;
+                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
+                    if (str2 == path)
+                    {
+                        importIns = element as ImportInstance;
+                        break;
+                    }
+                }
+                if (importIns != null)
+                {
+                    using (Transaction t = new Transaction(curDoc, "移除CAD链接"))
+                    {
+                        t.Start();
+                        curDoc.Delete(importIns.Id);
+                        t.Commit();
+                    }
+                    System.Windows.Forms.MessageBox.Show("CAD链接已成功移除！");
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("CAD链接不存在或已被移除！");
+                }
+            }
+            catch
+            {
+                System.Windows.Forms.MessageBox.Show("操作失败，请检查CAD链接路径是否有误！");
+            }
         }
 
         public static void PlaceText(Document doc, UIDocument uidoc, string path)
