@@ -46,9 +46,6 @@ namespace ProjectPub_EB
                     row.TextType = strs[0];
                     row.TextSize = strs[1];
                     row.TextScale = strs[2];
-                    row.OldTextType = row.TextType;
-                    row.OldTextSize = row.TextSize;
-                    row.OldTextScale = row.TextScale;
                     TextTypeList.Add(row);
                 }
             }
@@ -61,11 +58,14 @@ namespace ProjectPub_EB
                     row.TextType = ele.Name;
                     row.TextSize = (ele.get_Parameter(BuiltInParameter.TEXT_SIZE).AsDouble() * 304.8).ToString();
                     row.TextScale = ele.get_Parameter(BuiltInParameter.TEXT_WIDTH_SCALE).AsDouble().ToString();
-                    row.OldTextType = row.TextType;
-                    row.OldTextSize = row.TextSize;
-                    row.OldTextScale = row.TextScale;
                     TextTypeList.Add(row);
                 }
+            }
+            foreach (CSimTextType row in TextTypeList)
+            {
+                row.OldTextType = row.TextType;
+                row.OldTextSize = row.TextSize;
+                row.OldTextScale = row.TextScale;
             }
         }
 
