@@ -128,5 +128,21 @@ namespace PlaneDe_EB.Tests
 
             AssertAt(beam, 0, 1, 10, 1);
         }
+
+        [Fact]
+        public void Code_6_moves_only_the_selected_beams_and_walls()
+        {
+            Link("a.dwg", 0, 0, "BEAM", Host.Line(0, 1, 10, 1));
+            FamilyInstance selected = Beam(host.Level, 0, 0, 10, 0);
+            FamilyInstance unselected = Beam(host.Level, 0, 0.5, 10, 0.5);
+            handler.boxStr.Str1 = "BEAM";
+            handler.boxStr.Str4 = "a.dwg";
+            host.App.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { selected.Id, host.Level.Id });
+
+            Run(6);
+
+            AssertAt(selected, 0, 1, 10, 1);
+            AssertAt(unselected, 0, 0.5, 10, 0.5);
+        }
     }
 }
