@@ -78,7 +78,6 @@ namespace Autodesk.Revit.DB
         public bool Set(string v) => SetValue(StorageType.String, v);
         public bool Set(int v) => SetValue(StorageType.Integer, v);
         public bool Set(double v) => SetValue(StorageType.Double, v);
-        public bool Set(ElementId v) => SetValue(StorageType.ElementId, v);
 
         bool SetValue(StorageType type, object v)
         {

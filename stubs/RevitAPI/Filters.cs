@@ -66,7 +66,6 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector OfClass(Type type) => WherePasses(new ElementClassFilter(type));
         public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
         public IList<Element> ToElements() => elements.ToList();
-        public ICollection<ElementId> ToElementIds() => elements.Select(e => e.Id).ToList();
         public IEnumerator<Element> GetEnumerator() => elements.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -27,8 +27,7 @@ namespace Autodesk.Revit.DB
 
     public class RevitLinkOptions
     {
-        public RevitLinkOptions(bool relative) { IsRelative = relative; }
-        public bool IsRelative { get; }
+        public RevitLinkOptions(bool relative) { }
     }
 
     public class RevitLinkLoadResult

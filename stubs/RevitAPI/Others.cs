@@ -18,7 +18,6 @@ namespace Autodesk.Revit.DB
     public class ElementSet : IEnumerable
     {
         readonly List<Element> elements = new List<Element>();
-        public void Insert(Element element) => elements.Add(element);
         public IEnumerator GetEnumerator() => elements.GetEnumerator();
     }
 }

@@ -109,9 +109,6 @@ namespace Autodesk.Revit.UI
         /// <summary>The user's answers to the dialogs shown, in turn.</summary>
         public static readonly Queue<TaskDialogResult> Answers = new Queue<TaskDialogResult>();
 
-        /// <summary>Every dialog shown, with the text it showed.</summary>
-        public static readonly List<TaskDialog> Shown = new List<TaskDialog>();
-
         readonly List<TaskDialogCommandLinkId> links = new List<TaskDialogCommandLinkId>();
 
         public TaskDialog(string title) { Title = title; }
@@ -123,7 +120,6 @@ namespace Autodesk.Revit.UI
 
         public TaskDialogResult Show()
         {
-            Shown.Add(this);
             return Answers.Count > 0 ? Answers.Dequeue() : TaskDialogResult.Close;
         }
 
