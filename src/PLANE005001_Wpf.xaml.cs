@@ -666,6 +666,11 @@ namespace PlaneDe_EB
                 foreach (Element element in collector1)
                 {
                     CADLink = doc.GetElement(element.GetTypeId()) as CADLinkType;
+                    // An imported drawing keeps no file reference, so only links are compared.
+                    if (!CADLink.IsExternalFileReference())
+                    {
+                        continue;
+                    }
                     string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
                     if (link == str2)
                     {
@@ -924,6 +929,11 @@ namespace PlaneDe_EB
                 foreach (Element element in collector1)
                 {
                     CADLink = doc.GetElement(element.GetTypeId()) as CADLinkType;
+                    // An imported drawing keeps no file reference, so only links are compared.
+                    if (!CADLink.IsExternalFileReference())
+                    {
+                        continue;
+                    }
                     string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
                     if (link == str2)
                     {

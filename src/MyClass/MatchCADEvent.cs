@@ -192,7 +192,7 @@ namespace MyClass
             foreach (Element element in new FilteredElementCollector(doc).OfClass(typeof(ImportInstance)))
             {
                 CADLinkType CADLink = doc.GetElement(element.GetTypeId()) as CADLinkType;
-                if (CADLink == null || ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath()) != boxStr.Str4)
+                if (CADLink == null || !CADLink.IsExternalFileReference() || ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath()) != boxStr.Str4)
                 {
                     continue;
                 }

@@ -35,7 +35,8 @@ namespace MyFunction
         }
 
         /// <summary>
-        /// The path of the CAD link of the first import seen in the active view, or null.
+        /// The path of the first CAD link seen in the active view, or null. An imported drawing
+        /// has no path.
         /// </summary>
         public static string GetActiveViewCADLinkPath(Document doc)
         {
@@ -43,7 +44,7 @@ namespace MyFunction
             foreach (Element element in collector.OfClass(typeof(ImportInstance)))
             {
                 CADLinkType CADLink = doc.GetElement(element.GetTypeId()) as CADLinkType;
-                if (CADLink != null)
+                if (CADLink != null && CADLink.IsExternalFileReference())
                 {
                     return ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
                 }
@@ -89,6 +90,10 @@ namespace MyFunction
                 foreach (Element element in collector1)
                 {
                     CADLinkType CADLink = curDoc.GetElement(element.GetTypeId()) as CADLinkType;
+                    if (!CADLink.IsExternalFileReference())
+                    {
+                        continue;
+                    }
                     string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
                     if (str2 == path)
                     {

@@ -90,11 +90,25 @@ namespace Autodesk.Revit.DB
     public class CADLinkType : ElementType
     {
         readonly string path;
-        public CADLinkType(Document document, string path) : base(document, System.IO.Path.GetFileName(path.Replace('\\', '/')))
+        readonly bool isLinked;
+
+        /// <summary>The type of a drawing linked from path, or imported into the model from it
+        /// when isLinked is false.</summary>
+        public CADLinkType(Document document, string path, bool isLinked = true) : base(document, System.IO.Path.GetFileName(path.Replace('\\', '/')))
         {
             this.path = path;
+            this.isLinked = isLinked;
         }
-        public ExternalFileReference GetExternalFileReference() => new ExternalFileReference(new ModelPath(path));
+
+        public bool IsExternalFileReference() => isLinked;
+
+        /// <summary>Revit refuses it for an imported drawing, which keeps no reference to a file.</summary>
+        public ExternalFileReference GetExternalFileReference()
+        {
+            if (!isLinked)
+                throw new InvalidOperationException("This element does not represent an external file.");
+            return new ExternalFileReference(new ModelPath(path));
+        }
     }
 
     public class DWGImportOptions

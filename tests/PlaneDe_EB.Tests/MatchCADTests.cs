@@ -75,6 +75,7 @@ namespace PlaneDe_EB.Tests
         [Fact]
         public void Code_2_moves_beams_and_walls_of_the_level_onto_the_nearest_parallel_line_of_the_link()
         {
+            new ImportInstance(host.Doc, new CADLinkType(host.Doc, "imported.dwg", false), host.Doc.ActiveView);
             Link(@"C:\cad\a.dwg", 0, 1,
                 "BEAM", Host.Line(-5, 1, 3, 1),
                 "BEAM", Host.Line(0, 4, 10, 4),

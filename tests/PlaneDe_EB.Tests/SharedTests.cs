@@ -37,6 +37,7 @@ namespace PlaneDe_EB.Tests
             File.WriteAllText(dwg, "");
             View other = new View(host.Doc, "F2 plan");
             new ImportInstance(host.Doc, new CADLinkType(host.Doc, dwg + ".other"), other);
+            new ImportInstance(host.Doc, new CADLinkType(host.Doc, dwg + ".imported", false), host.Doc.ActiveView);
             Assert.Null(Function.GetActiveViewCADLinkPath(host.Doc));
 
             ElementId id = null;
