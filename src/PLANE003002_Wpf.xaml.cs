@@ -281,11 +281,11 @@ namespace PlaneDe_EB
             {
                 if (MatchCADEvent.OperaType == 0)
                 {
-                    MatchCADEvent.OperaType = 7;
-                    // Both limits are parsed with no check. Empty or non-numeric text throws
-                    // before the operation code is used.
+                    // Both limits are parsed before the operation code is set, so empty or
+                    // non-numeric text throws while the window is still idle.
                     MatchCADEvent.maxDist = Convert.ToDouble(textBox4.Text);
                     MatchCADEvent.maxAng = Convert.ToDouble(textBox5.Text);
+                    MatchCADEvent.OperaType = 7;
                     MatchCADEvent.boxStr.Str4 = textBox.Text;
                     eventHandler.Raise();
                 }
