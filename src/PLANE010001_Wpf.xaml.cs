@@ -289,9 +289,9 @@ namespace PlaneDe_EB
                     if(ep.StorageType == StorageType.Double)
                     {
                         // Internal lengths are in feet; 304.8 converts to millimetres, one decimal
-                        // place. Example: 1.0 ft gives "304.8". Non-length doubles such as angles
-                        // or areas get the same factor.
-                        value = (ep.AsDouble() * 304.8).ToString("f1");
+                        // place. Example: 1.0 ft gives "304.8". Other doubles, such as angles or
+                        // areas, are shown as Revit shows them.
+                        value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                     }
                     else if (ep.StorageType == StorageType.ElementId)
                     {
@@ -333,8 +333,8 @@ namespace PlaneDe_EB
                     {
                         if(ep.StorageType == StorageType.Double)
                         {
-                            // Feet to millimetres, as for instance values: 2.5 ft gives "762.0".
-                            value = (ep.AsDouble() * 304.8).ToString("f1");
+                            // Lengths as for instance values: 2.5 ft gives "762.0".
+                            value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                         }
                         else if(ep.StorageType == StorageType.ElementId)
                         {
@@ -361,7 +361,7 @@ namespace PlaneDe_EB
                     {
                         if (ep.StorageType == StorageType.Double)
                         {
-                            value = (ep.AsDouble() * 304.8).ToString("f1");
+                            value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                         }
                         else if (ep.StorageType == StorageType.ElementId)
                         {
@@ -388,7 +388,7 @@ namespace PlaneDe_EB
                     {
                         if (ep.StorageType == StorageType.Double)
                         {
-                            value = (ep.AsDouble() * 304.8).ToString("f1");
+                            value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                         }
                         else if (ep.StorageType == StorageType.ElementId)
                         {
@@ -415,7 +415,7 @@ namespace PlaneDe_EB
                     {
                         if (ep.StorageType == StorageType.Double)
                         {
-                            value = (ep.AsDouble() * 304.8).ToString("f1");
+                            value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                         }
                         else if (ep.StorageType == StorageType.ElementId)
                         {
@@ -442,7 +442,7 @@ namespace PlaneDe_EB
                     {
                         if (ep.StorageType == StorageType.Double)
                         {
-                            value = (ep.AsDouble() * 304.8).ToString("f1");
+                            value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                         }
                         else if (ep.StorageType == StorageType.ElementId)
                         {
@@ -469,7 +469,7 @@ namespace PlaneDe_EB
                     {
                         if (ep.StorageType == StorageType.Double)
                         {
-                            value = (ep.AsDouble() * 304.8).ToString("f1");
+                            value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                         }
                         else if (ep.StorageType == StorageType.ElementId)
                         {
@@ -498,7 +498,7 @@ namespace PlaneDe_EB
                     {
                         if (ep.StorageType == StorageType.Double)
                         {
-                            value = (ep.AsDouble() * 304.8).ToString("f1");
+                            value = ep.Definition.ParameterType == ParameterType.Length ? (ep.AsDouble() * 304.8).ToString("f1") : ep.AsValueString();
                         }
                         else if (ep.StorageType == StorageType.ElementId)
                         {

@@ -37,9 +37,12 @@ namespace Autodesk.Revit.DB
     {
         internal Definition(string name) { Name = name; }
         public string Name { get; }
+        public ParameterType ParameterType { get; internal set; }
     }
 
     public enum StorageType { None, Integer, Double, String, ElementId }
+
+    public enum ParameterType { Invalid, Length }
 
     public class Parameter
     {
@@ -73,6 +76,7 @@ namespace Autodesk.Revit.DB
         public string AsString() => StorageType == StorageType.String ? (string)value : null;
         public int AsInteger() => StorageType == StorageType.Integer ? (int)value : 0;
         public double AsDouble() => StorageType == StorageType.Double ? (double)value : 0;
+        public string AsValueString() => StorageType == StorageType.Double ? ((double)value).ToString() : AsString();
         public ElementId AsElementId() => StorageType == StorageType.ElementId ? (ElementId)value : ElementId.InvalidElementId;
 
         public bool Set(string v) => SetValue(StorageType.String, v);
