@@ -94,9 +94,12 @@ namespace PlaneDe_EB
                 bool IsRead = true;
                 foreach (Element ele in eles)
                 {
-                    // Every view is assumed to carry a "子规程" parameter. First throws on any view
-                    // that lacks it.
-                    Parameter par = ele.GetParameters("子规程").First<Parameter>();
+                    // A view without a "子规程" parameter is passed over.
+                    Parameter par = ele.GetParameters("子规程").FirstOrDefault<Parameter>();
+                    if (par == null)
+                    {
+                        continue;
+                    }
                     string paramstr = par.AsString();
 
                     // Only views whose whole value equals the old combined string are picked;
