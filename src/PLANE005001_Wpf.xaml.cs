@@ -712,11 +712,11 @@ namespace PlaneDe_EB
                         foreach (GeometryObject obj in axisGEle)
                         {
                             GeometryInstance geoIns = obj as GeometryInstance;
-                            // The geometry instance transform places the drawing's symbol geometry
-                            // into model coordinates.
-                            Autodesk.Revit.DB.Transform t = geoIns.Transform;
                             if (geoIns != null)
                             {
+                                // The geometry instance transform places the drawing's symbol
+                                // geometry into model coordinates.
+                                Autodesk.Revit.DB.Transform t = geoIns.Transform;
                                 foreach (GeometryObject o in geoIns.SymbolGeometry)
                                 {
                                     // Only curves whose style id equals the picked one are kept,
@@ -760,8 +760,19 @@ namespace PlaneDe_EB
                                         }
                                         else if (o.GetType().ToString() == "Autodesk.Revit.DB.PolyLine")
                                         {
+                                            // As in the sync, a polyline counts as a straight
+                                            // grid from its first point to its last.
                                             Autodesk.Revit.DB.PolyLine polyLines = o as Autodesk.Revit.DB.PolyLine;
                                             IList<XYZ> Points = polyLines.GetCoordinates();
+                                            CSimAxis_Rev tempAxis = new CSimAxis_Rev();
+                                            XYZ stPt = t.OfPoint(Points.First());
+                                            XYZ endPt = t.OfPoint(Points.Last());
+                                            tempAxis.Axis.Stx = stPt.X * 304.8;
+                                            tempAxis.Axis.Sty = stPt.Y * 304.8;
+                                            tempAxis.Axis.Endx = endPt.X * 304.8;
+                                            tempAxis.Axis.Endy = endPt.Y * 304.8;
+                                            tempAxis.IsCurved = false;
+                                            linkAxis.Add(tempAxis);
                                         }
                                     }
                                 }
@@ -972,9 +983,9 @@ namespace PlaneDe_EB
                         foreach (GeometryObject obj in axisGEle)
                         {
                             GeometryInstance geoIns = obj as GeometryInstance;
-                            Autodesk.Revit.DB.Transform t = geoIns.Transform;
                             if (geoIns != null)
                             {
+                                Autodesk.Revit.DB.Transform t = geoIns.Transform;
                                 foreach (GeometryObject o in geoIns.SymbolGeometry)
                                 {
                                     if (o.GraphicsStyleId.IntegerValue == textElementId.IntegerValue)
