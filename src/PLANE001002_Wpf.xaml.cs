@@ -330,9 +330,9 @@ namespace PlaneDe_EB
             }
             else
             {
-                // When Click fires, WPF has already checked this button and unchecked its partner.
-                // Swapping both restores the previous choice when the click moved the selection.
-                if (radioButton.IsChecked == true)
+                // When Click fires, WPF has already checked this button and unchecked its partner,
+                // so the stored SelectType restores the previous choice.
+                if (memReNewEvent.SelectType)
                 {
                     radioButton.IsChecked = false;
                     radioButton1.IsChecked = true;
@@ -363,7 +363,7 @@ namespace PlaneDe_EB
             }
             else
             {
-                if (radioButton1.IsChecked == true)
+                if (!memReNewEvent.SelectType)
                 {
                     radioButton1.IsChecked = false;
                     radioButton.IsChecked = true;
