@@ -75,10 +75,14 @@ namespace PlaneDe_EB
                 // reaches the save.
                 Plane009001.SaveData(commandData);
             }
-            catch
+            catch (FormatException)
             {
                 e.Cancel = true;
                 MessageBox.Show("数据格式有误，请检查!");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -91,7 +95,7 @@ namespace PlaneDe_EB
             try
             {
                 // Same parsing as on close, but no change flags are set here. Any failure skips
-                // all later steps and shows the same message.
+                // all later steps; a format failure shows the same message.
                 for (int j = 0; j < Plane009001.TextTypeList.Count; j++)
                 {
                     Plane009001.TextTypeList[j].theSize = Convert.ToDouble(Plane009001.TextTypeList[j].TextSize);
@@ -213,13 +217,17 @@ namespace PlaneDe_EB
                     // progress bar would not repaint until the loop finished.
                     System.Windows.Forms.Application.DoEvents();
                 }
-                // If an exception is thrown inside the loop, this line is skipped and the bar
-                // stays visible at its last value.
                 progressBar.Visibility = Visibility.Hidden;
             }
-            catch
+            catch (FormatException)
             {
                 MessageBox.Show("数据格式有误，请检查!");
+            }
+            catch (Exception ex)
+            {
+                // The types updated before the failure keep their new sizes.
+                progressBar.Visibility = Visibility.Hidden;
+                MessageBox.Show(ex.Message);
             }
         }
     }
