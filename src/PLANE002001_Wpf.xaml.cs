@@ -204,7 +204,11 @@ namespace PlaneDe_EB
                 bool IsRead = true;
                 foreach (Element ele in eles)
                 {
-                    Parameter par = ele.GetParameters("子规程").First<Parameter>();
+                    Parameter par = ele.GetParameters("子规程").FirstOrDefault<Parameter>();
+                    if (par == null)
+                    {
+                        continue;
+                    }
                     string paramstr = par.AsString();
 
                     if (rulestr == paramstr)
@@ -304,7 +308,11 @@ namespace PlaneDe_EB
                 bool IsRead = true;
                 foreach (Element ele in eles)
                 {
-                    Parameter par = ele.GetParameters("子规程").First<Parameter>();
+                    Parameter par = ele.GetParameters("子规程").FirstOrDefault<Parameter>();
+                    if (par == null)
+                    {
+                        continue;
+                    }
                     string paramstr = par.AsString();
 
                     if (rulestr == paramstr)
