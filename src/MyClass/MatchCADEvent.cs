@@ -169,7 +169,10 @@ namespace MyClass
             {
                 ;
             }
-            OperaType = 0;
+            finally
+            {
+                OperaType = 0;
+            }
         }
 
         public string GetName()

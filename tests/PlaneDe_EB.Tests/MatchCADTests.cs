@@ -58,7 +58,7 @@ namespace PlaneDe_EB.Tests
         }
 
         [Fact]
-        public void Code_3_puts_the_picked_layer_into_Str1()
+        public void Code_3_puts_the_picked_layer_into_Str1_and_a_failed_pick_still_ends_it()
         {
             Line picked = Host.Line(0, 0, 10, 0);
             ImportInstance import = Link("a.dwg", 0, 0, "AXIS", Host.Line(0, 5, 10, 5), "BEAM", picked);
@@ -70,6 +70,13 @@ namespace PlaneDe_EB.Tests
 
             Assert.Equal("BEAM", handler.boxStr.Str1);
             Assert.Equal(new[] { "Str1" }, changed);
+
+            // A pick on a wall, not on the drawing, fails but still leaves the window free.
+            Wall wall = new Wall(host.Doc, wallType, host.Level, Host.Line(20, 0, 20, 10));
+            host.App.ActiveUIDocument.Selection.Picks.Enqueue(new Reference(wall, Host.Line(20, 0, 20, 10)));
+            handler.OperaType = 3;
+            Assert.ThrowsAny<System.Exception>(() => ExternalEvent.Create(handler).Raise());
+            Assert.Equal(0, handler.OperaType);
         }
 
         [Fact]
