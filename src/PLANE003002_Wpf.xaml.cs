@@ -262,6 +262,7 @@ namespace PlaneDe_EB
                 if (MatchCADEvent.OperaType == 0)
                 {
                     MatchCADEvent.OperaType = 6;
+                    MatchCADEvent.boxStr.Str4 = textBox.Text;
                     eventHandler.Raise();
                 }
                 else
