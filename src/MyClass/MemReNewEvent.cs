@@ -77,7 +77,11 @@ namespace MyClass
                 }
                 catch (Autodesk.Revit.Exceptions.OperationCanceledException)
                 {
-                    OperaType = 0;
+                    // A close during the pick has already asked for type 2, which must still run.
+                    if (OperaType == 1)
+                    {
+                        OperaType = 0;
+                    }
                 }
             }
             else if (OperaType == 2)
