@@ -693,7 +693,9 @@ namespace PlaneDe_EB
                         // candidate grid.
                         Reference objAxis = uiDoc.Selection.PickObject(ObjectType.PointOnElement, "选择轴线所在图层");
                         string axisRef = objAxis.ConvertToStableRepresentation(doc);
-                        Element axis = doc.GetElement(objAxis);
+                        // A pick off the CAD link, such as on a grid drawn over it, leaves axis
+                        // null and ends in the catch message rather than in an empty list.
+                        Element axis = doc.GetElement(objAxis) as ImportInstance;
                         GeometryElement axisGEle = axis.get_Geometry(new Options());
                         GeometryObject textObj = axis.GetGeometryObjectFromReference(objAxis);
                         Category LineStyle = null;
@@ -966,7 +968,9 @@ namespace PlaneDe_EB
                         // whose curves become grids.
                         Reference objAxis = uiDoc.Selection.PickObject(ObjectType.PointOnElement, "选择轴线所在图层");
                         string axisRef = objAxis.ConvertToStableRepresentation(doc);
-                        Element axis = doc.GetElement(objAxis);
+                        // A pick off the CAD link, such as on a grid drawn over it, leaves axis
+                        // null and ends in the catch message rather than in an empty list.
+                        Element axis = doc.GetElement(objAxis) as ImportInstance;
                         GeometryElement axisGEle = axis.get_Geometry(new Options());
                         GeometryObject textObj = axis.GetGeometryObjectFromReference(objAxis);
                         Category LineStyle = null;
