@@ -84,13 +84,6 @@ namespace PlaneDe_EB
                 UIDocument uiDoc = commandData.Application.ActiveUIDocument;
                 Document doc = uiDoc.Document;
                 string link = this.textBox.Text;
-                // nameLink is the file name without folder and without ".rvt". It is not used in
-                // this method.
-                string nameLink = link.Substring(link.LastIndexOf("\\") + 1);
-                if (nameLink.Contains(".rvt"))
-                {
-                    nameLink = nameLink.Replace(".rvt", "");
-                }
                 RevitLinkType revitLink = null;
                 FilteredElementCollector collector1 = new FilteredElementCollector(doc);
                 collector1 = collector1.OfClass(typeof(RevitLinkInstance));
@@ -100,8 +93,8 @@ namespace PlaneDe_EB
                 foreach (Element element in collector1)
                 {
                     revitLink = doc.GetElement(element.GetTypeId()) as RevitLinkType;
-                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
-                    if (str2 == link)
+                    string linkPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
+                    if (linkPath == link)
                     {
                         ElementId elementId = element.GetTypeId();
                         revitLink = doc.GetElement(elementId) as RevitLinkType;
@@ -171,8 +164,8 @@ namespace PlaneDe_EB
                 foreach (Element element in collector1)
                 {
                     revitLink = curDoc.GetElement(element.GetTypeId()) as RevitLinkType;
-                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
-                    if (str2 == link)
+                    string linkPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
+                    if (linkPath == link)
                     {
                         revitLinkIns = element as RevitLinkInstance;
                         ElementId elementId = element.GetTypeId();
@@ -403,8 +396,8 @@ namespace PlaneDe_EB
                 foreach (Element element in collector1)
                 {
                     revitLink = curDoc.GetElement(element.GetTypeId()) as RevitLinkType;
-                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
-                    if (str2 == link)
+                    string linkPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
+                    if (linkPath == link)
                     {
                         revitLinkIns = element as RevitLinkInstance;
                         ElementId elementId = element.GetTypeId();
@@ -547,14 +540,14 @@ namespace PlaneDe_EB
                             {
                                 // Levels are sorted by elevation so that new grids span from the
                                 // lowest level to the highest.
-                                List<Level> vcrLevelList = new List<Level>();
+                                List<Level> levelList = new List<Level>();
                                 FilteredElementCollector lvlCurCollector = new FilteredElementCollector(curDoc);
                                 IList<Element> lvlCur = lvlCurCollector.OfClass(typeof(Level)).ToElements();
                                 foreach (Element element in lvlCur)
                                 {
-                                    vcrLevelList.Add(element as Level);
+                                    levelList.Add(element as Level);
                                 }
-                                vcrLevelList.Sort((Level a, Level b) => a.Elevation.CompareTo(b.Elevation));
+                                levelList.Sort((Level a, Level b) => a.Elevation.CompareTo(b.Elevation));
                                 for (int i = 0; i < dataPool.Content; i++)
                                 {
                                     int m = dataPool.Data[i];
@@ -568,9 +561,9 @@ namespace PlaneDe_EB
                                         // by a kept grid raises a failure, which the preprocessor
                                         // set above receives.
                                         grid.Name = linkProject.Axis_Rev[m].AxisName;
-                                        if (vcrLevelList.Count > 1)
+                                        if (levelList.Count > 1)
                                         {
-                                            grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.Last().Elevation);
+                                            grid.SetVerticalExtents(levelList.First().Elevation, levelList.Last().Elevation);
                                         }
                                         else
                                         {
@@ -578,7 +571,7 @@ namespace PlaneDe_EB
                                             // to one foot above it. With no level at all, First()
                                             // throws and the whole sync goes to the catch below,
                                             // leaving the transaction uncommitted.
-                                            grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.First().Elevation + 1);
+                                            grid.SetVerticalExtents(levelList.First().Elevation, levelList.First().Elevation + 1);
                                         }
                                     }
                                     else
@@ -589,13 +582,13 @@ namespace PlaneDe_EB
                                         Autodesk.Revit.DB.Arc arc = Autodesk.Revit.DB.Arc.Create(linkProject.Axis_Rev[m].Axis.GetPoint(true).ToXYZ(), linkProject.Axis_Rev[m].Axis.GetPoint(false).ToXYZ(), linkProject.Axis_Rev[m].PtOnArc.ToXYZ());
                                         Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(curDoc, arc);
                                         grid.Name = linkProject.Axis_Rev[m].AxisName;
-                                        if (vcrLevelList.Count > 1)
+                                        if (levelList.Count > 1)
                                         {
-                                            grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.Last().Elevation);
+                                            grid.SetVerticalExtents(levelList.First().Elevation, levelList.Last().Elevation);
                                         }
                                         else
                                         {
-                                            grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.First().Elevation + 1);
+                                            grid.SetVerticalExtents(levelList.First().Elevation, levelList.First().Elevation + 1);
                                         }
                                     }
                                 }
@@ -651,12 +644,6 @@ namespace PlaneDe_EB
                 UIDocument uiDoc = commandData.Application.ActiveUIDocument;
                 Document doc = uiDoc.Document;
                 string link = this.textBox1.Text;
-                string nameLink = link.Substring(link.LastIndexOf("\\") + 1);
-                // nameLink is not used further in this method; CAD links are found by full path.
-                if (nameLink.Contains(".dwg"))
-                {
-                    nameLink = nameLink.Replace(".dwg", "");
-                }
                 bool draw = false;
                 CADLinkType CADLink = null;
                 FilteredElementCollector collector1 = new FilteredElementCollector(doc);
@@ -671,8 +658,8 @@ namespace PlaneDe_EB
                     {
                         continue;
                     }
-                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
-                    if (link == str2)
+                    string linkPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
+                    if (link == linkPath)
                     {
                         draw = true;
                         break;
@@ -692,24 +679,17 @@ namespace PlaneDe_EB
                         // identifies that layer, and every curve drawn in the same style becomes a
                         // candidate grid.
                         Reference objAxis = uiDoc.Selection.PickObject(ObjectType.PointOnElement, "选择轴线所在图层");
-                        string axisRef = objAxis.ConvertToStableRepresentation(doc);
                         // A pick off the CAD link, such as on a grid drawn over it, leaves axis
                         // null and ends in the catch message rather than in an empty list.
                         Element axis = doc.GetElement(objAxis) as ImportInstance;
                         GeometryElement axisGEle = axis.get_Geometry(new Options());
-                        GeometryObject textObj = axis.GetGeometryObjectFromReference(objAxis);
-                        Category LineStyle = null;
-                        ElementId textElementId = null;
-                        // If the picked object has no graphics style, textElementId stays null and
+                        GeometryObject pickedObj = axis.GetGeometryObjectFromReference(objAxis);
+                        ElementId layerStyleId = null;
+                        // If the picked object has no graphics style, layerStyleId stays null and
                         // the layer comparison below throws, which ends in the catch message.
-                        if (textObj.GraphicsStyleId != ElementId.InvalidElementId)
+                        if (pickedObj.GraphicsStyleId != ElementId.InvalidElementId)
                         {
-                            textElementId = textObj.GraphicsStyleId;
-                            GraphicsStyle lineStyle = doc.GetElement(textObj.GraphicsStyleId) as GraphicsStyle;
-                            if (lineStyle != null)
-                            {
-                                LineStyle = lineStyle.GraphicsStyleCategory;
-                            }
+                            layerStyleId = pickedObj.GraphicsStyleId;
                         }
                         foreach (GeometryObject obj in axisGEle)
                         {
@@ -723,7 +703,7 @@ namespace PlaneDe_EB
                                 {
                                     // Only curves whose style id equals the picked one are kept,
                                     // meaning curves on the same CAD layer.
-                                    if (o.GraphicsStyleId.IntegerValue == textElementId.IntegerValue)
+                                    if (o.GraphicsStyleId.IntegerValue == layerStyleId.IntegerValue)
                                     {
                                         if (o.GetType().ToString() == "Autodesk.Revit.DB.NurbSpline")
                                         {
@@ -930,11 +910,6 @@ namespace PlaneDe_EB
                 UIDocument uiDoc = commandData.Application.ActiveUIDocument;
                 Document doc = uiDoc.Document;
                 string link = this.textBox1.Text;
-                string nameLink = link.Substring(link.LastIndexOf("\\") + 1);
-                if (nameLink.Contains(".dwg"))
-                {
-                    nameLink = nameLink.Replace(".dwg", "");
-                }
                 bool draw = false;
                 CADLinkType CADLink = null;
                 FilteredElementCollector collector1 = new FilteredElementCollector(doc);
@@ -947,8 +922,8 @@ namespace PlaneDe_EB
                     {
                         continue;
                     }
-                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
-                    if (link == str2)
+                    string linkPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
+                    if (link == linkPath)
                     {
                         draw = true;
                         break;
@@ -967,22 +942,15 @@ namespace PlaneDe_EB
                         // As in the check, the picked point's graphics style selects the CAD layer
                         // whose curves become grids.
                         Reference objAxis = uiDoc.Selection.PickObject(ObjectType.PointOnElement, "选择轴线所在图层");
-                        string axisRef = objAxis.ConvertToStableRepresentation(doc);
                         // A pick off the CAD link, such as on a grid drawn over it, leaves axis
                         // null and ends in the catch message rather than in an empty list.
                         Element axis = doc.GetElement(objAxis) as ImportInstance;
                         GeometryElement axisGEle = axis.get_Geometry(new Options());
-                        GeometryObject textObj = axis.GetGeometryObjectFromReference(objAxis);
-                        Category LineStyle = null;
-                        ElementId textElementId = null;
-                        if (textObj.GraphicsStyleId != ElementId.InvalidElementId)
+                        GeometryObject pickedObj = axis.GetGeometryObjectFromReference(objAxis);
+                        ElementId layerStyleId = null;
+                        if (pickedObj.GraphicsStyleId != ElementId.InvalidElementId)
                         {
-                            textElementId = textObj.GraphicsStyleId;
-                            GraphicsStyle lineStyle = doc.GetElement(textObj.GraphicsStyleId) as GraphicsStyle;
-                            if (lineStyle != null)
-                            {
-                                LineStyle = lineStyle.GraphicsStyleCategory;
-                            }
+                            layerStyleId = pickedObj.GraphicsStyleId;
                         }
                         foreach (GeometryObject obj in axisGEle)
                         {
@@ -992,7 +960,7 @@ namespace PlaneDe_EB
                                 Autodesk.Revit.DB.Transform t = geoIns.Transform;
                                 foreach (GeometryObject o in geoIns.SymbolGeometry)
                                 {
-                                    if (o.GraphicsStyleId.IntegerValue == textElementId.IntegerValue)
+                                    if (o.GraphicsStyleId.IntegerValue == layerStyleId.IntegerValue)
                                     {
                                         if (o.GetType().ToString() == "Autodesk.Revit.DB.NurbSpline")
                                         {
@@ -1124,16 +1092,16 @@ namespace PlaneDe_EB
                                 }
                                 if (dataPool.Content > 0)
                                 {
-                                    List<Level> vcrLevelList = new List<Level>();
+                                    List<Level> levelList = new List<Level>();
                                     FilteredElementCollector lvlCurCollector = new FilteredElementCollector(doc);
                                     IList<Element> lvlCur = lvlCurCollector.OfClass(typeof(Level)).ToElements();
                                     foreach (Element element in lvlCur)
                                     {
-                                        vcrLevelList.Add(element as Level);
+                                        levelList.Add(element as Level);
                                     }
                                     // New grids span the lowest to the highest level by elevation.
                                     // With one level, the span is one foot above it.
-                                    vcrLevelList.Sort((Level a, Level b) => a.Elevation.CompareTo(b.Elevation));
+                                    levelList.Sort((Level a, Level b) => a.Elevation.CompareTo(b.Elevation));
                                     for (int i = 0; i < dataPool.Content; i++)
                                     {
                                         int m = dataPool.Data[i];
@@ -1142,26 +1110,26 @@ namespace PlaneDe_EB
                                             // No Name is set, so each new grid gets Revit's next
                                             // default name.
                                             Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(doc, linkAxis[m].Axis.ToLine(0));
-                                            if (vcrLevelList.Count > 1)
+                                            if (levelList.Count > 1)
                                             {
-                                                grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.Last().Elevation);
+                                                grid.SetVerticalExtents(levelList.First().Elevation, levelList.Last().Elevation);
                                             }
                                             else
                                             {
-                                                grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.First().Elevation + 1);
+                                                grid.SetVerticalExtents(levelList.First().Elevation, levelList.First().Elevation + 1);
                                             }
                                         }
                                         else
                                         {
                                             Autodesk.Revit.DB.Arc arc = Autodesk.Revit.DB.Arc.Create(linkAxis[m].Axis.GetPoint(true).ToXYZ(), linkAxis[m].Axis.GetPoint(false).ToXYZ(), linkAxis[m].PtOnArc.ToXYZ());
                                             Autodesk.Revit.DB.Grid grid = Autodesk.Revit.DB.Grid.Create(doc, arc);
-                                            if (vcrLevelList.Count > 1)
+                                            if (levelList.Count > 1)
                                             {
-                                                grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.Last().Elevation);
+                                                grid.SetVerticalExtents(levelList.First().Elevation, levelList.Last().Elevation);
                                             }
                                             else
                                             {
-                                                grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.First().Elevation + 1);
+                                                grid.SetVerticalExtents(levelList.First().Elevation, levelList.First().Elevation + 1);
                                             }
                                         }
                                     }
@@ -1244,11 +1212,6 @@ namespace PlaneDe_EB
                 UIDocument uiDoc = commandData.Application.ActiveUIDocument;
                 Document curDoc = uiDoc.Document;
                 string link = this.textBox.Text;
-                string nameLink = link.Substring(link.LastIndexOf("\\") + 1);
-                if (nameLink.Contains(".rvt"))
-                {
-                    nameLink = nameLink.Replace(".rvt", "");
-                }
                 RevitLinkType revitLink = null;
                 RevitLinkInstance revitLinkIns = null;
                 FilteredElementCollector collector1 = new FilteredElementCollector(curDoc);
@@ -1256,10 +1219,10 @@ namespace PlaneDe_EB
                 foreach (Element element in collector1)
                 {
                     revitLink = curDoc.GetElement(element.GetTypeId()) as RevitLinkType;
-                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
+                    string linkPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(revitLink.GetExternalFileReference().GetAbsolutePath());
                     // revitLinkIns is set only on a match, so it stays null when the file is not
                     // linked and the "not present" message is shown.
-                    if (str2 == link)
+                    if (linkPath == link)
                     {
                         revitLinkIns = element as RevitLinkInstance;
                         break;

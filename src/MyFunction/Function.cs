@@ -94,8 +94,8 @@ namespace MyFunction
                     {
                         continue;
                     }
-                    string str2 = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
-                    if (str2 == path)
+                    string linkPath = ModelPathUtils.ConvertModelPathToUserVisiblePath(CADLink.GetExternalFileReference().GetAbsolutePath());
+                    if (linkPath == path)
                     {
                         importIns = element as ImportInstance;
                         break;

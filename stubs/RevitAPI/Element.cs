@@ -163,7 +163,6 @@ namespace Autodesk.Revit.DB
         }
         public ElementId ElementId { get; }
         internal GeometryObject GeometryObject { get; }
-        public string ConvertToStableRepresentation(Document document) => ElementId + (GeometryObject == null ? "" : ":" + GeometryObject.GetHashCode());
     }
 
     public abstract class Location { }
