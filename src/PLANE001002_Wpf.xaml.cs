@@ -29,8 +29,6 @@ namespace PlaneDe_EB
         {
             // The event objects are created before the element scan because the override loop
             // below adds to memReNewEvent.EleList.
-            memReNewEvent = null;
-            eventHandler = null;
             InitializeComponent();
             this.doc = Doc;
             this.commandData = CommandData;
@@ -46,8 +44,8 @@ namespace PlaneDe_EB
             ElementClassFilter classFilter1 = new ElementClassFilter(typeof(FamilyInstance));
             ElementCategoryFilter catFilter1 = new ElementCategoryFilter(BuiltInCategory.OST_StructuralFraming);
             LogicalAndFilter classAndcat1 = new LogicalAndFilter(classFilter1, catFilter1);
-            IList<Element> ele1 = colle1.WherePasses(classAndcat1).ToElements();
-            foreach (Element e in ele1)
+            IList<Element> beams = colle1.WherePasses(classAndcat1).ToElements();
+            foreach (Element e in beams)
             {
                 // Beams are matched by reference level, columns by base level, walls by base
                 // constraint and floors by ElementLevelFilter. The active view must have a
@@ -66,10 +64,10 @@ namespace PlaneDe_EB
             }
             // This is read before the overrides below are applied, so it holds the first beam's
             // prior override, whatever its level. With no beams, ogs is not set here.
-            if(ele1.Count > 0)
+            if(beams.Count > 0)
             {
                 //获取选中构件的图元替代
-                memReNewEvent.ogs = doc.ActiveView.GetElementOverrides(ele1.First().Id);
+                memReNewEvent.ogs = doc.ActiveView.GetElementOverrides(beams.First().Id);
             }
             
 
@@ -77,8 +75,8 @@ namespace PlaneDe_EB
             ElementClassFilter classFilter = new ElementClassFilter(typeof(FamilyInstance));
             ElementCategoryFilter catFilter = new ElementCategoryFilter(BuiltInCategory.OST_StructuralColumns);
             LogicalAndFilter classAndcat = new LogicalAndFilter(classFilter, catFilter);
-            IList<Element> sysib = colle.WherePasses(classAndcat).ToElements();
-            foreach (Element e in sysib)
+            IList<Element> elements = colle.WherePasses(classAndcat).ToElements();
+            foreach (Element e in elements)
             {
                 Autodesk.Revit.DB.Parameter p = e.get_Parameter(BuiltInParameter.FAMILY_BASE_LEVEL_PARAM);
                 if (p.AsElementId().Equals(doc.ActiveView.GenLevel.Id))
@@ -92,8 +90,8 @@ namespace PlaneDe_EB
             }
 
             colle = new FilteredElementCollector(Doc);
-            sysib = colle.OfClass(typeof(Wall)).ToElements();
-            foreach (Element e in sysib)
+            elements = colle.OfClass(typeof(Wall)).ToElements();
+            foreach (Element e in elements)
             {
                 Autodesk.Revit.DB.Parameter p = e.get_Parameter(BuiltInParameter.WALL_BASE_CONSTRAINT);
                 if (p.AsElementId().Equals(doc.ActiveView.GenLevel.Id))
@@ -111,8 +109,8 @@ namespace PlaneDe_EB
             ElementClassFilter filter = new ElementClassFilter(typeof(Floor));
             ElementLevelFilter filterTwo = new ElementLevelFilter(doc.ActiveView.GenLevel.Id);
             LogicalAndFilter filterThr = new LogicalAndFilter(filter, filterTwo);
-            sysib = colle.WherePasses(filterThr).ToElements();
-            foreach (Element e in sysib)
+            elements = colle.WherePasses(filterThr).ToElements();
+            foreach (Element e in elements)
             {
                 if (e.GetParameters("更新关闭_BIMI").First().AsInteger() == 1)
                 {
@@ -123,7 +121,7 @@ namespace PlaneDe_EB
 
             // RGB 255,0,255 is used for both projection lines and cut fill.
             OverrideGraphicSettings og = new OverrideGraphicSettings();//图元替代对象
-            Autodesk.Revit.DB.Color color = new Autodesk.Revit.DB.Color((byte)255, (byte)0, (byte)255);
+            Autodesk.Revit.DB.Color color = new Autodesk.Revit.DB.Color(255, 0, 255);
             og.SetProjectionLineColor(color);
             PubMathMethod2.SetCutFillColor(color,ref og);
 

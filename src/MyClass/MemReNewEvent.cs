@@ -36,7 +36,7 @@ namespace MyClass
             {
                 // The same magenta as the window gives the members it finds.
                 OverrideGraphicSettings og = new OverrideGraphicSettings();
-                Color color = new Color((byte)255, (byte)0, (byte)255);
+                Color color = new Color(255, 0, 255);
                 og.SetProjectionLineColor(color);
                 PubMathMethod2.SetCutFillColor(color, ref og);
                 Selection selection = app.ActiveUIDocument.Selection;
