@@ -64,8 +64,8 @@ namespace PlaneDe_EB
         private void textBox1_TextChanged(object sender, TextChangedEventArgs e)
         {
             // A negative index means no row is selected, and then the model is left untouched.
-            int selidnex = dataGrid.SelectedIndex;
-            if (selidnex >= 0)
+            int selIndex = dataGrid.SelectedIndex;
+            if (selIndex >= 0)
             {
                 FilteredElementCollector collector = new FilteredElementCollector(doc);
                 ElementCategoryFilter filter = new ElementCategoryFilter(BuiltInCategory.OST_Views);
@@ -74,17 +74,17 @@ namespace PlaneDe_EB
                 // Starts from null so that missing parts add nothing. With "A-", old "结构" and
                 // "-1", the rule string is "A-结构-1"; with all three parts null it stays null.
                 string rulestr = null;//规则字符串
-                if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_F != null)
+                if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_F != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].SeedRegulation_F;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].SeedRegulation_F;
                 }
-                if (plane_002001.SeedRegulationList[selidnex].seedRegulation_Old != null)
+                if (plane_002001.SeedRegulationList[selIndex].seedRegulation_Old != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].seedRegulation_Old;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].seedRegulation_Old;
                 }
-                if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_B != null)
+                if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_B != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].SeedRegulation_B;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].SeedRegulation_B;
                 }
 
                 List<Parameter> parlist = new List<Parameter>();
@@ -127,17 +127,17 @@ namespace PlaneDe_EB
                         // The new value is built from the current text of all three parts, which
                         // this edit has already written.
                         string xiugairules = null;
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_F != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_F != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation_F;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation_F;
                         }
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation;
                         }
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_B != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_B != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation_B;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation_B;
                         }
 
                         //修改
@@ -158,15 +158,15 @@ namespace PlaneDe_EB
                     System.Windows.Forms.MessageBox.Show("该视图分类部分或全部视图已指定视图样板，在全部取消视图样板之前不能更改！");
 
                     //还原
-                    if (plane_002001.SeedRegulationList[selidnex].seedRegulation_Old != null)
+                    if (plane_002001.SeedRegulationList[selIndex].seedRegulation_Old != null)
                     {
                         // Writing back through the property raises TextChanged again. That second
                         // run searches with the same old value.
-                        plane_002001.SeedRegulationList[selidnex].SeedRegulation = plane_002001.SeedRegulationList[selidnex].seedRegulation_Old;
+                        plane_002001.SeedRegulationList[selIndex].SeedRegulation = plane_002001.SeedRegulationList[selIndex].seedRegulation_Old;
                     }
                     else
                     {
-                        plane_002001.SeedRegulationList[selidnex].SeedRegulation = null;
+                        plane_002001.SeedRegulationList[selIndex].SeedRegulation = null;
                     }
                 }
             }
@@ -177,8 +177,8 @@ namespace PlaneDe_EB
         /// </summary>
         private void textBox0_TextChanged(object sender, TextChangedEventArgs e)
         {
-            int selidnex = dataGrid.SelectedIndex;
-            if (selidnex >= 0)
+            int selIndex = dataGrid.SelectedIndex;
+            if (selIndex >= 0)
             {
                 FilteredElementCollector collector = new FilteredElementCollector(doc);
                 ElementCategoryFilter filter = new ElementCategoryFilter(BuiltInCategory.OST_Views);
@@ -186,17 +186,17 @@ namespace PlaneDe_EB
 
                 // Only the prefix uses its old value here, because it is the part being edited.
                 string rulestr = null;//规则字符串
-                if (plane_002001.SeedRegulationList[selidnex].seedRegulation_F_Old != null)
+                if (plane_002001.SeedRegulationList[selIndex].seedRegulation_F_Old != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].seedRegulation_F_Old;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].seedRegulation_F_Old;
                 }
-                if (plane_002001.SeedRegulationList[selidnex].SeedRegulation != null)
+                if (plane_002001.SeedRegulationList[selIndex].SeedRegulation != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].SeedRegulation;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].SeedRegulation;
                 }
-                if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_B != null)
+                if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_B != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].SeedRegulation_B;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].SeedRegulation_B;
                 }
 
                 List<Parameter> parlist = new List<Parameter>();
@@ -234,17 +234,17 @@ namespace PlaneDe_EB
                        
                         // The new value always uses the current prefix, middle part and suffix.
                         string xiugairules = null;
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_F != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_F != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation_F;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation_F;
                         }
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation;
                         }
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_B != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_B != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation_B;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation_B;
                         }
 
                         //修改
@@ -263,13 +263,13 @@ namespace PlaneDe_EB
                     System.Windows.Forms.MessageBox.Show("该视图分类部分或全部视图已指定视图样板，在全部取消视图样板之前不能更改！");
 
                     //还原
-                    if (plane_002001.SeedRegulationList[selidnex].seedRegulation_F_Old != null)
+                    if (plane_002001.SeedRegulationList[selIndex].seedRegulation_F_Old != null)
                     {
-                        plane_002001.SeedRegulationList[selidnex].SeedRegulation_F = plane_002001.SeedRegulationList[selidnex].seedRegulation_F_Old;
+                        plane_002001.SeedRegulationList[selIndex].SeedRegulation_F = plane_002001.SeedRegulationList[selIndex].seedRegulation_F_Old;
                     }
                     else
                     {
-                        plane_002001.SeedRegulationList[selidnex].SeedRegulation_F = null;
+                        plane_002001.SeedRegulationList[selIndex].SeedRegulation_F = null;
                     }
                 }
             }
@@ -281,26 +281,26 @@ namespace PlaneDe_EB
         /// </summary>
         private void textBox2_TextChanged(object sender, TextChangedEventArgs e)
         {
-            int selidnex = dataGrid.SelectedIndex;
-            if (selidnex >= 0)
+            int selIndex = dataGrid.SelectedIndex;
+            if (selIndex >= 0)
             {
                 FilteredElementCollector collector = new FilteredElementCollector(doc);
                 ElementCategoryFilter filter = new ElementCategoryFilter(BuiltInCategory.OST_Views);
                 IList<Element> eles = collector.WherePasses(filter).ToElements();
 
                 string rulestr = null;//规则字符串
-                if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_F != null)
+                if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_F != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].SeedRegulation_F;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].SeedRegulation_F;
                 }
-                if (plane_002001.SeedRegulationList[selidnex].SeedRegulation != null)
+                if (plane_002001.SeedRegulationList[selIndex].SeedRegulation != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].SeedRegulation;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].SeedRegulation;
                 }
                 // Only the suffix contributes its old value to the search string.
-                if (plane_002001.SeedRegulationList[selidnex].seedRegulation_B_Old != null)
+                if (plane_002001.SeedRegulationList[selIndex].seedRegulation_B_Old != null)
                 {
-                    rulestr += plane_002001.SeedRegulationList[selidnex].seedRegulation_B_Old;
+                    rulestr += plane_002001.SeedRegulationList[selIndex].seedRegulation_B_Old;
                 }
 
                 List<Parameter> parlist = new List<Parameter>();
@@ -336,17 +336,17 @@ namespace PlaneDe_EB
                         trans.Start();
                        
                         string xiugairules = null;
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_F != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_F != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation_F;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation_F;
                         }
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation;
                         }
-                        if (plane_002001.SeedRegulationList[selidnex].SeedRegulation_B != null)
+                        if (plane_002001.SeedRegulationList[selIndex].SeedRegulation_B != null)
                         {
-                            xiugairules += plane_002001.SeedRegulationList[selidnex].SeedRegulation_B;
+                            xiugairules += plane_002001.SeedRegulationList[selIndex].SeedRegulation_B;
                         }
 
                         //修改
@@ -364,13 +364,13 @@ namespace PlaneDe_EB
                     System.Windows.Forms.MessageBox.Show("该视图分类部分或全部视图已指定视图样板，在全部取消视图样板之前不能更改！");
 
                     //还原
-                    if (plane_002001.SeedRegulationList[selidnex].seedRegulation_B_Old != null)
+                    if (plane_002001.SeedRegulationList[selIndex].seedRegulation_B_Old != null)
                     {
-                        plane_002001.SeedRegulationList[selidnex].SeedRegulation_B = plane_002001.SeedRegulationList[selidnex].seedRegulation_B_Old;
+                        plane_002001.SeedRegulationList[selIndex].SeedRegulation_B = plane_002001.SeedRegulationList[selIndex].seedRegulation_B_Old;
                     }
                     else
                     {
-                        plane_002001.SeedRegulationList[selidnex].SeedRegulation_B = null;
+                        plane_002001.SeedRegulationList[selIndex].SeedRegulation_B = null;
                     }
                 }
             }

@@ -49,8 +49,8 @@ namespace PlaneDe_EB
         /// </summary>
         private void mybutton_Click(object sender, RoutedEventArgs e)
         {
-            int selidnex = dataGrid.SelectedIndex;
-            if (selidnex >= 0)
+            int selIndex = dataGrid.SelectedIndex;
+            if (selIndex >= 0)
             {
                 //打开对话框
                 OpenFileDialog fileDialog = new OpenFileDialog();
@@ -61,20 +61,20 @@ namespace PlaneDe_EB
                 // DialogResult is compared through its name, so only the OK result is accepted.
                 if (operaType == "OK")
                 {
-                    Plane003001.TextInfoList[selidnex].TextPath = fileDialog.FileName;
+                    Plane003001.TextInfoList[selIndex].TextPath = fileDialog.FileName;
                 }
             }
         }
 
         private void mybutton_Click_1(object sender, RoutedEventArgs e)
         {
-            int selidnex = dataGrid.SelectedIndex;
-            if (selidnex >= 0)
+            int selIndex = dataGrid.SelectedIndex;
+            if (selIndex >= 0)
             {
                 // The window is closed before placing text, which also saves the list through
                 // Window_Closing. Placement then runs with the dialog gone.
                 this.Close();
-                Function.PlaceText(doc, uidoc, Plane003001.TextInfoList[selidnex].TextPath);
+                Function.PlaceText(doc, uidoc, Plane003001.TextInfoList[selIndex].TextPath);
             }
         }
 
@@ -88,13 +88,13 @@ namespace PlaneDe_EB
 
         private void button12_Click(object sender, RoutedEventArgs e)
         {
-            int selidnex = dataGrid.SelectedIndex;
-            if (selidnex >= 0)
+            int selIndex = dataGrid.SelectedIndex;
+            if (selIndex >= 0)
             {
-                Plane003001.TextInfoList.RemoveAt(selidnex);
+                Plane003001.TextInfoList.RemoveAt(selIndex);
                 // After removing the last row, selection moves to the new last row. If the list is
                 // now empty, nothing is selected.
-                if (selidnex > (Plane003001.TextInfoList.Count - 1))
+                if (selIndex > (Plane003001.TextInfoList.Count - 1))
                 {
                     if ((Plane003001.TextInfoList.Count - 1) >= 0)
                     {
@@ -104,7 +104,7 @@ namespace PlaneDe_EB
                 }
                 else
                 {
-                    dataGrid.SelectedIndex = selidnex;
+                    dataGrid.SelectedIndex = selIndex;
                     dataGrid.Focus();
                 }
             }
