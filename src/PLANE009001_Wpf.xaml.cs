@@ -107,32 +107,32 @@ namespace PlaneDe_EB
                 // Collects family types in generic-annotation, title-block, viewer, schedule,
                 // text-note and view categories. The OR chain joins the six category filters, and
                 // the AND limits them to FamilySymbol elements.
-                FilteredElementCollector FIRST = new FilteredElementCollector(doc);
-                ElementClassFilter ElementClassFilter = new ElementClassFilter(typeof(FamilySymbol));
+                FilteredElementCollector collector = new FilteredElementCollector(doc);
+                ElementClassFilter classFilter = new ElementClassFilter(typeof(FamilySymbol));
                 ElementCategoryFilter ElementCategoryFilter1 = new ElementCategoryFilter(BuiltInCategory.OST_GenericAnnotation);
                 ElementCategoryFilter ElementCategoryFilter2 = new ElementCategoryFilter(BuiltInCategory.OST_TitleBlocks);
                 ElementCategoryFilter ElementCategoryFilter3 = new ElementCategoryFilter(BuiltInCategory.OST_Viewers);
                 ElementCategoryFilter ElementCategoryFilter4 = new ElementCategoryFilter(BuiltInCategory.OST_Schedules);
                 ElementCategoryFilter ElementCategoryFilter5 = new ElementCategoryFilter(BuiltInCategory.OST_TextNotes);
                 ElementCategoryFilter ElementCategoryFilter6 = new ElementCategoryFilter(BuiltInCategory.OST_Views);
-                LogicalOrFilter logicalOrFilter1;
-                logicalOrFilter1 = new LogicalOrFilter(ElementCategoryFilter1, ElementCategoryFilter2);
-                logicalOrFilter1 = new LogicalOrFilter(logicalOrFilter1, ElementCategoryFilter3);
-                logicalOrFilter1 = new LogicalOrFilter(logicalOrFilter1, ElementCategoryFilter4);
-                logicalOrFilter1 = new LogicalOrFilter(logicalOrFilter1, ElementCategoryFilter5);
-                logicalOrFilter1 = new LogicalOrFilter(logicalOrFilter1, ElementCategoryFilter6);
-                LogicalAndFilter logicalOrFilter2 = new LogicalAndFilter(ElementClassFilter, logicalOrFilter1);
-                IList<Element> Elements = FIRST.WherePasses(logicalOrFilter2).ToElements();
+                LogicalOrFilter categoryFilter;
+                categoryFilter = new LogicalOrFilter(ElementCategoryFilter1, ElementCategoryFilter2);
+                categoryFilter = new LogicalOrFilter(categoryFilter, ElementCategoryFilter3);
+                categoryFilter = new LogicalOrFilter(categoryFilter, ElementCategoryFilter4);
+                categoryFilter = new LogicalOrFilter(categoryFilter, ElementCategoryFilter5);
+                categoryFilter = new LogicalOrFilter(categoryFilter, ElementCategoryFilter6);
+                LogicalAndFilter classAndCategoryFilter = new LogicalAndFilter(classFilter, categoryFilter);
+                IList<Element> elements = collector.WherePasses(classAndCategoryFilter).ToElements();
 
                 // Counts every examined symbol, matched or not, so the bar reaches 100 when the
                 // loop ends. Integer division: with 3 symbols the bar shows 33, 66, 100.
                 int i = 0;
                 progressBar.Visibility = Visibility.Visible;
-                foreach (Element Element in Elements)
+                foreach (Element element in elements)
                 {
                     // The class filter admits only FamilySymbol, so this cast never yields null
                     // here.
-                    FamilySymbol familySymbol = Element as FamilySymbol;
+                    FamilySymbol familySymbol = element as FamilySymbol;
                     // Most entries match the exact type name, but two match any type whose family
                     // name contains the given text. One table-header name appears twice; the
                     // repeat has no effect.
@@ -212,7 +212,7 @@ namespace PlaneDe_EB
                         Function.ChangFontType2(doc, familySymbol, Plane009001);
                     }
                     i = i + 1;
-                    progressBar.Value = 100 * i / Elements.Count;
+                    progressBar.Value = 100 * i / elements.Count;
                     // The loop runs on the UI thread, so without pumping the message queue the
                     // progress bar would not repaint until the loop finished.
                     System.Windows.Forms.Application.DoEvents();
