@@ -52,45 +52,37 @@ namespace PlaneDe_EB
             }
             else if (eleType == "Floor")
             {
-                Floor te = ele as Floor;
                 // System families have no loadable Family, so a fixed label stands in for the
                 // family name.
                 famName = "系统族:楼板";
             }
             else if (eleType == "Wall")
             {
-                Wall te = ele as Wall;
                 famName = "系统族:基本墙";
             }
             else if (eleType == "TextNote")
             {
-                TextNote te = ele as TextNote;
                 famName = "系统族:文字";
             }
             else if (eleType == "Dimension")
             {
-                Dimension te = ele as Dimension;
                 famName = "系统族:尺寸标注";
             }
             else if (eleType == "SpotDimension")
             {
-                SpotDimension te = ele as SpotDimension;
                 famName = "系统族:高程点";
             }
             else if (eleType == "Grid")
             {
-                Autodesk.Revit.DB.Grid te = ele as Autodesk.Revit.DB.Grid;
                 famName = "系统族:轴网";
             }
             else if (eleType == "DetailLine")
             {
-                DetailLine te = ele as DetailLine;
                 // Detail lines, revision clouds and every unlisted class show "-" for family.
                 famName = "-";
             }
             else if (eleType == "RevisionCloud")
             {
-                RevisionCloud te = ele as RevisionCloud;
                 famName = "-";
             }
             else
@@ -150,22 +142,17 @@ namespace PlaneDe_EB
             else if (eleType == "DetailLine")
             {
                 DetailLine te = ele as DetailLine;
-                symbolName = "-";
-                // Detail lines show their line style name as the type; the "-" assigned just above
-                // is always overwritten.
+                // Detail lines show their line style name as the type.
                 symbolName = te.LineStyle.Name;//详图线就偷懒都放这里吧
             }
             else if (eleType == "RevisionCloud")
             {
                 RevisionCloud te = ele as RevisionCloud;
-                symbolName = "-";
                 symbolName = te.Name;
             }
             else 
             {
-                symbolName = "-";
-                // Unlisted classes fall back to the element's own name; the "-" assigned just
-                // above is always overwritten.
+                // Unlisted classes fall back to the element's own name.
                 symbolName = ele.Name;
             }
 
@@ -243,11 +230,9 @@ namespace PlaneDe_EB
             }
             else if (eleType == "DetailLine")
             {
-                DetailLine te = ele as DetailLine;
             }
             else if (eleType == "RevisionCloud")
             {
-                RevisionCloud te = ele as RevisionCloud;
             }
             else
             {
@@ -518,11 +503,9 @@ namespace PlaneDe_EB
             }
             else if (eleType == "DetailLine")
             {
-                DetailLine te = ele as DetailLine;
             }
             else if (eleType == "RevisionCloud")
             {
-                RevisionCloud te = ele as RevisionCloud;
             }
             else
             {
@@ -645,29 +628,29 @@ namespace PlaneDe_EB
             // textBox2. Example: text "A-B_C" with separators "-,_" gives textBox4 "A B C" and
             // pieces A, B, C. Runs on every keystroke, so an empty or partial separator list is
             // normal input.
-            string st2 = textBox2.Text;
-            string st1 = textBox.Text;
-            string st3 = textBox.Text;
+            string separators = textBox2.Text;
+            string spacedText = textBox.Text;
+            string commaText = textBox.Text;
 
             // RemoveEmptyEntries drops empty items, so "-,,_" or a trailing comma never produces
             // an empty separator; String.Replace would throw on an empty old value.
-            string[] theStrs = st2.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] theStrs = separators.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
             for (int i = 0; i < theStrs.Length; i++)
             {
                 // Replacements run in the order typed, so a later separator sees the text after
                 // earlier ones were replaced. A comma can never itself be a separator because it
                 // is the split character here.
-                st1 = st1.Replace(theStrs[i]," ");
+                spacedText = spacedText.Replace(theStrs[i]," ");
                 // Every separator becomes a comma, so one Split below yields the pieces. A comma
                 // already in the source text also splits, and runs of adjacent separators collapse
                 // because empty pieces are dropped.
-                st3 = st3.Replace(theStrs[i], ",");
+                commaText = commaText.Replace(theStrs[i], ",");
             }
-            textBox4.Text = st1;
+            textBox4.Text = spacedText;
 
             //包含符合要求的字符串
-            theStrs = st3.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            theStrs = commaText.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             // Fresh lists each time so comboBox3 gets a new DataContext object and the index/value
             // pair stays aligned: ChooseIndex[i] == i and ChooseValue[i] is piece i.
             ChooseIndex = new List<int>();
