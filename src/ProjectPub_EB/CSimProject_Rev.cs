@@ -111,13 +111,13 @@ namespace ProjectPub_EB
         /// </summary>
         public void CreateAxis_Rev(Document doc, List<CSimAxis_Rev> axes, bool ifRevit)
         {
-            List<Level> vcrLevelList = new List<Level>();
+            List<Level> levelList = new List<Level>();
             FilteredElementCollector lvlCurCollector = new FilteredElementCollector(doc);
             foreach (Element element in lvlCurCollector.OfClass(typeof(Level)))
             {
-                vcrLevelList.Add(element as Level);
+                levelList.Add(element as Level);
             }
-            vcrLevelList.Sort((Level a, Level b) => a.Elevation.CompareTo(b.Elevation));
+            levelList.Sort((Level a, Level b) => a.Elevation.CompareTo(b.Elevation));
             using (Transaction t = new Transaction(doc, "同步轴网"))
             {
                 t.Start();
@@ -137,13 +137,13 @@ namespace ProjectPub_EB
                     {
                         grid.Name = axes[i].AxisName;
                     }
-                    if (vcrLevelList.Count > 1)
+                    if (levelList.Count > 1)
                     {
-                        grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.Last().Elevation);
+                        grid.SetVerticalExtents(levelList.First().Elevation, levelList.Last().Elevation);
                     }
                     else
                     {
-                        grid.SetVerticalExtents(vcrLevelList.First().Elevation, vcrLevelList.First().Elevation + 1);
+                        grid.SetVerticalExtents(levelList.First().Elevation, levelList.First().Elevation + 1);
                     }
                 }
                 t.Commit();
